@@ -63,7 +63,7 @@ public class CalveRelForm : Form
         }
 
         // Bloqueia clique na barra de título
-        if (m.Msg == WM_NCLBUTTONDOWN && m.WParam == HTCAPTION)
+        if (m.Msg == WM_NCLBUTTONDOWN && m.WParam == (IntPtr)HTCAPTION)
         {
             return;
         }
@@ -380,7 +380,7 @@ public class CalveRelForm : Form
                     // this page. Only that many are drawn, and the offset moves forward by the
                     // same amount.
                     e.Graphics.MeasureString(text.Substring(currentChar), SystemFonts.DefaultFont,
-                        area.Size, format, out var charsFitted, out _);
+                        area.Size, format, out var charsFitted, out int _);
 
                     e.Graphics.DrawString(text.Substring(currentChar, charsFitted), SystemFonts.DefaultFont,
                         Brushes.Black, area, format);
@@ -435,7 +435,7 @@ public class CalveRelForm : Form
             var format = new StringFormat();
 
             e.Graphics.MeasureString(text.Substring(currentChar), SystemFonts.DefaultFont,
-                area.Size, format, out var charsFitted, out _);
+                area.Size, format, out var charsFitted, out int _);
 
             e.Graphics.DrawString(text.Substring(currentChar, charsFitted), SystemFonts.DefaultFont, Brushes.Black,
                 area, format);
@@ -479,7 +479,7 @@ public class CalveRelForm : Form
     #region Funções auxiliares
 
     // Função que cria um Clipboard e carrega para STA
-    private static void SetClipboardTextSafe(string text)
+    internal static void SetClipboardTextSafe(string text)
     {
         // Clipboard calls need a thread in STA mode; PrintDocument and the link handlers may reach
         // this from a thread whose apartment is not known, so a dedicated STA thread is created.
@@ -946,10 +946,10 @@ public class CalveRelForm : Form
             modal.ShowDialog(this);
         };
 
-        // The Fill container is added between the left and right docked panels; Fill takes only
-        // the space those two leave.
-        footerPanel.Controls.Add(leftPanel);
+        // Docking runs from the back of the z-order, so the Fill container is added first: it is
+        // docked last and takes only the space the left and right panels leave.
         footerPanel.Controls.Add(centerContainer);
+        footerPanel.Controls.Add(leftPanel);
         footerPanel.Controls.Add(rightPanel);
 
         var footerLine = new Panel { Dock = DockStyle.Bottom, Height = 1, BackColor = Color.LightGray };
@@ -1046,13 +1046,27 @@ public class CalveRelForm : Form
         }
 
         // Abre normalmente
-        Process.Start(new ProcessStartInfo { FileName = url, UseShellExecute = true });
+        OpenInBrowser(url);
     }
 
     // Verifica se o link é um endereço http ou https absoluto
-    private static bool IsWebLink(string url) =>
+    internal static bool IsWebLink(string url) =>
         Uri.TryCreate(url, UriKind.Absolute, out var uri) &&
         (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
+
+    // Abre o endereço no navegador padrão. Mono finds xdg-open for shell execution but reports a
+    // failure without running it, so on Unix xdg-open is started directly.
+    internal static void OpenInBrowser(string url)
+    {
+        try
+        {
+            Process.Start(new ProcessStartInfo { FileName = url, UseShellExecute = true });
+        }
+        catch (System.ComponentModel.Win32Exception) when (Environment.OSVersion.Platform == PlatformID.Unix)
+        {
+            Process.Start(new ProcessStartInfo { FileName = "xdg-open", Arguments = $"\"{url}\"", UseShellExecute = false });
+        }
+    }
 
     // Outra função que atualiza informação da página
     private void UpdatePageInfo(int currentPage, int totalPages, Button btnFirst, Button btnPrev, Button btnNext,
@@ -1114,7 +1128,7 @@ public class CalveRelForm : Form
             return;
 
         // Abre normalmente
-        Process.Start(new ProcessStartInfo { FileName = url, UseShellExecute = true });
+        OpenInBrowser(url);
     }
 
     // Função para fazer o parse das páginas a serem impressas

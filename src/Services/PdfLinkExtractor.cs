@@ -37,8 +37,8 @@ namespace CalveRel.Services
         public static string ExtractText(string path)
         {
             using var doc = UglyToad.PdfPig.PdfDocument.Open(path);
-            // Each page's text is joined with a newline.
-            return string.Join(Environment.NewLine, doc.GetPages().Select(p => p.Text));
+            // Each page's text, read in content order with its line breaks, is joined with a newline.
+            return string.Join(Environment.NewLine, doc.GetPages().Select(p => UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor.ContentOrderTextExtractor.GetText(p)));
         }
 
         public static IReadOnlyList<string> ExtractLinksFromText(string text)

@@ -265,7 +265,7 @@ namespace CalveRel.UI
             btnOk.Click += (_, __) =>
             {
                 if (comboPrinters.SelectedItem != null)
-                    SelectedPrinter = comboPrinters.SelectedItem?.ToString()?.Replace(" (default)", string.Empty, StringComparison.Ordinal)?.Trim();
+                    SelectedPrinter = comboPrinters.SelectedItem?.ToString()?.Replace(" (default)", string.Empty)?.Trim();
                 DialogResult = DialogResult.OK;
                 Close();
             };

@@ -40,10 +40,10 @@ public class TextPrintConcreteStrategy(string? content) : IPrintStrategy
 
             // MeasureString reports how many characters fit in the margin box; only that many are
             // drawn on this page.
-            e.Graphics.MeasureString(content.AsSpan(charIndex), printFont, e.MarginBounds.Size,
+            e.Graphics.MeasureString(content.Substring(charIndex), printFont, e.MarginBounds.Size,
                 StringFormat.GenericDefault, out int charsFitted, out _);
 
-            e.Graphics.DrawString(content.AsSpan(charIndex, charsFitted), printFont, Brushes.Black, e.MarginBounds);
+            e.Graphics.DrawString(content.Substring(charIndex, charsFitted), printFont, Brushes.Black, e.MarginBounds);
 
             charIndex += charsFitted;
             // More pages are requested until every character has been drawn.
