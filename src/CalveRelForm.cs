@@ -110,10 +110,11 @@ public class CalveRelForm : Form
             if (isPrintMode)
             {
                 // Força a impressão assim que o formulário for exibido
-                Shown += (_, _) =>
+                Shown += async (_, _) =>
                 {
                     // In print mode no footer is built; printing starts once the window is visible
-                    // and the form closes afterwards, even if the user cancels the printer dialog.
+                    // and the form closes once it is done, or at once if the user cancels the printer
+                    // dialog.
                     var context = new PrintContext();
 
                     var strategy = PrintStrategySelector.Select(
@@ -123,7 +124,7 @@ public class CalveRelForm : Form
                     );
 
                     context.SetStrategy(strategy);
-                    PrintDocument(context);
+                    await PrintDocument(context);
                     Close();
                 };
             }
@@ -164,7 +165,7 @@ public class CalveRelForm : Form
     #region Funções do PDF e impressão
 
     // Função para definir o intervalo de páginas a serem impressas
-    public void PrintDocument(PrintContext context)
+    public Task PrintDocument(PrintContext context)
     {
         using var dialog = new PrinterSelectionDialog(
             docControl ?? this,
@@ -172,7 +173,7 @@ public class CalveRelForm : Form
             Path.GetExtension(documentPath));
 
         if (dialog.ShowDialog() != DialogResult.OK || string.IsNullOrWhiteSpace(dialog.SelectedPrinter))
-            return;
+            return Task.CompletedTask;
 
         var selectedPrinter = dialog.SelectedPrinter;
 
@@ -182,8 +183,9 @@ public class CalveRelForm : Form
         loading.Refresh();
 
         // Printing runs off the UI thread so the LoadingForm marquee keeps animating; anything
-        // that touches controls from here must go through Invoke.
-        Task.Run(() =>
+        // that touches controls from here must go through Invoke. The task is returned so print mode
+        // can wait for it before closing the program.
+        return Task.Run(() =>
         {
             try
             {
@@ -246,8 +248,10 @@ public class CalveRelForm : Form
 
                     if (selectedPages.Count == 0)
                     {
-                        MessageBox.Show("Nenhuma página válida informada.", "Erro", MessageBoxButtons.OK,
-                            MessageBoxIcon.Warning);
+                        // Shown by the form, as ShowPrintError does, so it is not hidden behind the
+                        // loading form.
+                        Invoke(() => MessageBox.Show(this, "Nenhuma página válida informada.", "Erro", MessageBoxButtons.OK,
+                            MessageBoxIcon.Warning));
                         return;
                     }
 

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Reflection;
 using UglyToad.PdfPig.Core;
-using UglyToad.PdfPig.Fonts.Standard14Fonts;
 using UglyToad.PdfPig.Writer;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -17,19 +16,19 @@ internal static class TestFiles
         Path.Combine(Path.GetTempPath(), "calverel-tests")).FullName;
 
     /// <summary>
-    /// A PDF whose pages read "Pagina N"; the page numbers in linkPages (1-based) get a link
-    /// annotation to https://example.com/pN.
+    /// A PDF whose page N shows N black squares in a row; the page numbers in linkPages (1-based)
+    /// get a link annotation to https://example.com/pN.
     /// </summary>
     public static string Pdf(string name, int pages, params int[] linkPages)
     {
         var builder = new PdfDocumentBuilder();
-        var font = builder.AddStandard14Font(Standard14Font.Helvetica);
         for (var n = 1; n <= pages; n++)
         {
             var page = builder.AddPage(300, 200);
-            page.AddText($"Pagina {n}", 12, new PdfPoint(20, 150), font);
+            for (var k = 0; k < Math.Min(n, 4); k++)
+                page.DrawRectangle(new PdfPoint(20 + k * 60, 130), 40, 40, 1, true);
             if (linkPages.Contains(n))
-                page.AddLink($"https://example.com/p{n}", new PdfRectangle(20, 100, 200, 120));
+                page.AddLink($"https://example.com/p{n}", new PdfRectangle(20, 20, 200, 60));
         }
 
         return Write(name, builder.Build());
