@@ -1,5 +1,6 @@
 using iText.Kernel.Pdf;
 using iText.Kernel.Pdf.Annot;
+using UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor;
 
 namespace CalveRel.Services
 {
@@ -38,7 +39,7 @@ namespace CalveRel.Services
         {
             using var doc = UglyToad.PdfPig.PdfDocument.Open(path);
             // Each page's text, read in content order with its line breaks, is joined with a newline.
-            return string.Join(Environment.NewLine, doc.GetPages().Select(p => UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor.ContentOrderTextExtractor.GetText(p)));
+            return string.Join(Environment.NewLine, doc.GetPages().Select(p => ContentOrderTextExtractor.GetText(p)));
         }
 
         public static IReadOnlyList<string> ExtractLinksFromText(string text)
