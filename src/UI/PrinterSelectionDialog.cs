@@ -30,10 +30,12 @@ namespace CalveRel.UI
         public PrinterSelectionDialog(Control? relativeTo, bool onlyRedirectRdpPrinters, string? fileExtension)
             : this(onlyRedirectRdpPrinters, fileExtension)
         {
-            // Position is only set when a control is given, and it overrides the CenterParent
-            // start position set by the other constructor.
+            // Position is only set when a control is given; the start position then goes back to
+            // Manual, so the CenterParent set by the other constructor does not replace it.
             if (relativeTo != null)
             {
+                this.StartPosition = FormStartPosition.Manual;
+
                 // Calcula posição centralizada relativo ao relativeTo
                 var pt = relativeTo.PointToScreen(Point.Empty);
 

@@ -93,17 +93,24 @@ public class PrintTests
     }
 
     // Opens the footer's printer dialog on path and answers it; returns the printers it listed.
+    // The dialog must stand centred on the document.
     private static List<string> Imprimir(string path, bool disableLocalPrinters, string button)
     {
         var listed = new List<string>();
+        Point shownAt = default, centred = default;
         using var form = new CalveRelForm(new CalveRelRequest { Path = path, DisableLocalPrinters = disableLocalPrinters });
         form.Show();
         AnswerDialogs(() => Find<Button>(form, "Imprimir").PerformClick(), dialog =>
         {
+            var document = (Control)Field(form, "docControl")!;
+            var corner = document.PointToScreen(Point.Empty);
+            centred = new Point(corner.X + (document.Width - dialog.Width) / 2, corner.Y + (document.Height - dialog.Height) / 2);
+            shownAt = dialog.Location;
             listed.AddRange(All(dialog).OfType<ComboBox>().Single().Items.Cast<string>());
             listed.AddRange(All(dialog).OfType<TextBox>().Where(t => t.Visible).Select(_ => "[páginas]"));
             Press(button)(dialog);
         });
+        Assert.Equal(centred, shownAt);
         return listed;
     }
 
