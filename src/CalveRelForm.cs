@@ -214,6 +214,10 @@ public class CalveRelForm : Form
     // Função de impressão do PDF, usando a biblioteca PDFiumViewer   
     public void SendDocumentToPrinter(string printerName, string? pageSelection = null)
     {
+        // The document loaded here when no renderer holds one, and the temporary PDF of selected
+        // pages, are released once printing ends.
+        PdfDocument? fallbackDoc = null;
+        string? tempPdfPath = null;
         try
         {
             var ext = Path.GetExtension(documentPath)?.ToLowerInvariant();
@@ -230,7 +234,7 @@ public class CalveRelForm : Form
                 else if (!string.IsNullOrWhiteSpace(documentPath) && File.Exists(documentPath))
                 {
                     // fallback: recarrega se necessário
-                    doc = PdfDocument.Load(documentPath);
+                    doc = fallbackDoc = PdfDocument.Load(documentPath);
                 }
 
                 if (doc == null)
@@ -262,7 +266,7 @@ public class CalveRelForm : Form
                     if (selectedPages.Count > 1)
                     {
                         // Criar PDF temporário com páginas selecionadas
-                        var tempPdfPath = ExtractPagesToTempPdf(documentPath, selectedPages);
+                        tempPdfPath = ExtractPagesToTempPdf(documentPath, selectedPages);
 
                         using var splitDoc = PdfDocument.Load(tempPdfPath);
                         using var printDoc = splitDoc.CreatePrintDocument();
@@ -378,7 +382,7 @@ public class CalveRelForm : Form
                 printDoc.PrintPage += (_, e) =>
                 {
                     var area = e.MarginBounds;
-                    var format = new StringFormat();
+                    using var format = new StringFormat();
 
                     // MeasureString with the margin-box size reports how many characters fit on
                     // this page. Only that many are drawn, and the offset moves forward by the
@@ -417,6 +421,12 @@ public class CalveRelForm : Form
         {
             ShowPrintError("Erro inesperado durante a impressão", ex);
         }
+        finally
+        {
+            fallbackDoc?.Dispose();
+            if (tempPdfPath != null)
+                File.Delete(tempPdfPath);
+        }
     }
 
     // Imprime o arquivo carregado como texto através de um RichTextBox
@@ -436,7 +446,7 @@ public class CalveRelForm : Form
         printDoc.PrintPage += (_, e) =>
         {
             var area = e.MarginBounds;
-            var format = new StringFormat();
+            using var format = new StringFormat();
 
             e.Graphics.MeasureString(text.Substring(currentChar), SystemFonts.DefaultFont,
                 area.Size, format, out var charsFitted, out int _);
@@ -971,12 +981,13 @@ public class CalveRelForm : Form
         var assembly = Assembly.GetExecutingAssembly();
         var resourceName = $"CalveRel.Resources.{fileName}";
 
-        using var stream = assembly.GetManifestResourceStream(resourceName);
+        var stream = assembly.GetManifestResourceStream(resourceName);
 
         if (stream == null)
             throw new FileNotFoundException($"Recurso {resourceName} não encontrado.");
 
-        // Image.FromStream reads from the stream, which is disposed when the method returns.
+        // GDI+ may read the stream again whenever the image is drawn, so it stays open for the
+        // image's lifetime and is not disposed here.
         return Image.FromStream(stream);
     }
 

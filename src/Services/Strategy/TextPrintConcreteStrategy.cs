@@ -36,7 +36,7 @@ public class TextPrintConcreteStrategy(string? content) : IPrintStrategy
         {
             if (e.Graphics == null) return;
 
-            Font printFont = new Font("Arial", 12);
+            using Font printFont = new Font("Arial", 12);
 
             // MeasureString reports how many characters fit in the margin box; only that many are
             // drawn on this page.
