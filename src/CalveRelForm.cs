@@ -1188,7 +1188,7 @@ public class CalveRelForm : Form
         return result.Distinct().OrderBy(p => p);
     }
     
-    private void Form1_Load(object sender, EventArgs e)
+    private void CalveRelForm_Load(object sender, EventArgs e)
     {
     }
     
@@ -1299,7 +1299,7 @@ public class CalveRelForm : Form
         ControlBox = true;
         Name = "CalveRel";
         StartPosition = FormStartPosition.CenterScreen;
-        Load += Form1_Load;
+        Load += CalveRelForm_Load;
         ResumeLayout(false);
     }
     

@@ -45,8 +45,8 @@ namespace CalveRel.Services
         public static IReadOnlyList<string> ExtractLinksFromText(string text)
         {
             var links = new List<string>();
-            var regex = System.Text.RegularExpressions.Regex.Matches(text, "https?://\\S+");
-            foreach (System.Text.RegularExpressions.Match m in regex)
+            var matches = System.Text.RegularExpressions.Regex.Matches(text, "https?://\\S+");
+            foreach (System.Text.RegularExpressions.Match m in matches)
             {
                 // Remove trailing punctuation if needed
                 var url = m.Value.TrimEnd('.', ',', ';', ')', ']', '}', '"');

@@ -108,7 +108,7 @@ namespace CalveRel.UI
             // Printer selection label
             var label = new Label
             {
-                Text = Resource.DESTINY,
+                Text = Resource.DESTINO,
                 AutoSize = true,
                 Top = 25,
                 Left = (this.ClientSize.Width - 300) / 2,
@@ -231,7 +231,7 @@ namespace CalveRel.UI
                 Height = buttonHeight
             };
 
-            var btnCls = new Button
+            var btnClose = new Button
             {
                 Text = Resource.FECHAR,
                 Width = buttonWidth,
@@ -240,7 +240,7 @@ namespace CalveRel.UI
 
             // Enter triggers Print and Esc triggers Close.
             AcceptButton = btnOk;
-            CancelButton = btnCls;
+            CancelButton = btnClose;
 
             // Posicionamento dos botões (alinhados à direita, abaixo do textbox/páginas)
             void PositionButtons()
@@ -252,12 +252,12 @@ namespace CalveRel.UI
 
                 // The buttons go below the pages textbox even when it is hidden for non-PDF files,
                 // so the gap stays the same.
-                btnCls.Top = txtPages.Bottom + gapTop;
-                btnOk.Top = btnCls.Top;
+                btnClose.Top = txtPages.Bottom + gapTop;
+                btnOk.Top = btnClose.Top;
 
                 // Close is right-aligned with the combo and Print sits to its left, 10 px away.
-                btnCls.Left = comboPrinters.Right - buttonWidth;
-                btnOk.Left = btnCls.Left - spacing - buttonWidth;
+                btnClose.Left = comboPrinters.Right - buttonWidth;
+                btnOk.Left = btnClose.Left - spacing - buttonWidth;
             }
 
             PositionButtons();
@@ -272,7 +272,7 @@ namespace CalveRel.UI
                 Close();
             };
 
-            btnCls.Click += (_, _) =>
+            btnClose.Click += (_, _) =>
             {
                 DialogResult = DialogResult.Cancel;
                 Close();
@@ -283,7 +283,7 @@ namespace CalveRel.UI
             this.Controls.Add(lblPages);
             this.Controls.Add(txtPages);
             this.Controls.Add(btnOk);
-            this.Controls.Add(btnCls);
+            this.Controls.Add(btnClose);
         }
 
         protected override void Dispose(bool disposing)
