@@ -50,7 +50,7 @@ public class CalveRelForm : Form
             // HTCAPTION from the default hit test is replaced with 0 so Windows never treats the
             // title bar as draggable, which keeps the maximized window in place.
             if (m.Result == (IntPtr)HTCAPTION)
-                m.Result = (IntPtr)0; // cancela o arrasto
+                m.Result = IntPtr.Zero; // cancela o arrasto
             return;
         }
 
@@ -1203,12 +1203,12 @@ public class CalveRelForm : Form
         try
         {
             // Mostrar loading enquanto processa
-            Invoke(new Action(() =>
+            Invoke(() =>
             {
                 loading = new LoadingForm();
                 loading.Show(this);
                 loading.Refresh();
-            }));
+            });
 
             // PDFsharp allows pages to be copied into another document only from a document opened
             // in Import mode.
@@ -1235,7 +1235,7 @@ public class CalveRelForm : Form
         {
             // Fechar loading depois que terminar
             if (loading != null)
-                Invoke(new Action(() => loading.Close()));
+                Invoke(() => loading.Close());
         }
 
         return tempPath;
