@@ -10,13 +10,13 @@ namespace CalveRel.Services;
 public static class XmlTreeBuilder
 {
     /// <summary>
-    /// Adiciona os n?s do WINDOWS FORM.
+    /// Adiciona os nós do WINDOWS FORM.
     /// </summary>
     /// <remarks>
-    /// N?o possui limita??o de profundidad de mem?ria.
+    /// Não possui limitação de profundidad de memória.
     /// </remarks>
-    /// <param name="xmlNode">Estrutura do XML j'a carreagado na mem'oria, n?s XML filhos.</param>
-    /// <param name="treeNode">N?s do WINFORM.</param>
+    /// <param name="xmlNode">Estrutura do XML j'a carreagado na mem'oria, nós XML filhos.</param>
+    /// <param name="treeNode">Nós do WINFORM.</param>
     public static void AddXmlNode(XmlNode? xmlNode, TreeNode treeNode)
     {
         // Both arguments must be non-null even though xmlNode is declared nullable.
